@@ -44,7 +44,7 @@ namespace Earth
 
         private float customZoom;
         private const float ZoomOutDelayTime = 0.5f;
-        private float currentZoomOutDealyTime;
+        private float currentZoomOutDelayTime;
 
         private void Start()
         {
@@ -165,8 +165,8 @@ namespace Earth
 
             if (customZoom != 0)
             {
-                currentZoomOutDealyTime -= Time.deltaTime;
-                if (currentZoomOutDealyTime > 0)
+                currentZoomOutDelayTime -= Time.deltaTime;
+                if (currentZoomOutDelayTime > 0)
                 {
                     return;
                 }
@@ -193,7 +193,7 @@ namespace Earth
 
         public void ZoomOut()
         {
-            currentZoomOutDealyTime = ZoomOutDelayTime;
+            currentZoomOutDelayTime = ZoomOutDelayTime;
             customZoom = -Time.deltaTime * 10;
         }
 
