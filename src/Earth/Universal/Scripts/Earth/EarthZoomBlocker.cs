@@ -5,21 +5,21 @@ namespace Earth
 {
     public class EarthZoomBlocker : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
     {
-        private EarthManager _earth;
+        private EarthManager _earthManager;
 
-        public void Init(EarthManager earth)
+        public void Init(EarthManager earthManager)
         {
-            _earth = earth;
+            _earthManager = earthManager;
         }
 
         public void OnPointerEnter(PointerEventData eventData)
         {
-            _earth.BlockZoom = true;
+            _earthManager.BlockZoom = true;
         }
 
         public void OnPointerExit(PointerEventData eventData)
         {
-            _earth.BlockZoom = false;
+            _earthManager.BlockZoom = false;
         }
     }
 }
