@@ -39,7 +39,7 @@ namespace Earth
         {
             if (currentState != null)
             {
-                currentState?.OnStateExit();
+                currentState.OnStateExit();
                 OnStateExit?.Invoke(currentState);
             }
 
