@@ -11,12 +11,12 @@ using Xunit;
 namespace Earth.Tests
 {
     // Each test loads the example's scene afresh and plays the example's commands on it, as the start does.
-    public class JobTests
+    public class EarthTests
     {
         private readonly EarthScene scene;
         private readonly List<(float lat, float lon)> clicks = new List<(float, float)>();
 
-        public JobTests()
+        public EarthTests()
         {
             PlayerLoop.Unload();
             scene = new EarthScene();
